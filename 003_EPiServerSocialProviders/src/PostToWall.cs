@@ -1,0 +1,122 @@
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Web;
+using EPiServer.Social.Helpers;
+using EPiServer.Social.Providers.Facebook;
+using Newtonsoft.Json;
+
+namespace EPiServer.Social.Providers
+{
+    /// <summary>
+    /// Posts a message to the feed of the user who owns the access token, optionally with a link
+    /// and a picture.
+    /// </summary>
+    public class PostToWall
+    {
+        public string Message = string.Empty; // Required parameter
+        public string AccessToken = string.Empty; // Required parameter
+        public string ArticleTitle = string.Empty;
+        public string FacebookProfileID = string.Empty;
+        public bool PostToPage = false;
+
+        /// <summary>
+        /// Set only when the request fails with a WebException; holds the Facebook error message.
+        /// </summary>
+        public string ErrorMessage { get; private set; }
+        public string PostID { get; private set; }
+        public string Link { get; set; }
+        public string ImageUrl { get; set; }
+
+        public void Post()
+        {
+            // An empty message sends nothing and leaves PostID and ErrorMessage unset.
+            if(string.IsNullOrEmpty(Message))
+            {
+                return;
+            }
+
+            // Where we send the post data
+            string feedUrl = "https://graph.facebook.com/me/feed".AppendQueryString("access_token", AccessToken);
+
+            // We want body to be in the POST data
+            string requestContentBody = string.Empty.AppendQueryString("name", "name").                
+                AppendQueryString("message", Message);
+
+            if(!string.IsNullOrEmpty(Link))
+            {
+                requestContentBody = requestContentBody.AppendQueryString("link", Link);                
+            }
+
+            if(!string.IsNullOrEmpty(ImageUrl))
+            {
+                requestContentBody = requestContentBody.AppendQueryString("picture", ImageUrl);                
+            }
+
+            // The privacy parameter is added only for non-page posts.
+            if(!PostToPage)
+            {
+                requestContentBody = requestContentBody.AppendQueryString("privacy", "{\"value\": \"EVERYONE\"}");                
+            }
+
+            // Create the request and set parameters
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(feedUrl);
+            request.ContentType = "application/x-www-form-urlencoded";
+            request.Method = "POST";
+            // Prepare POST payload
+            byte[] requestContent = Encoding.ASCII.GetBytes(requestContentBody);
+            
+            // ContentLength must be set before GetRequestStream is called.
+            request.ContentLength = requestContent.Length;
+            Stream requestStream = request.GetRequestStream();
+
+            // Write post data to request stream
+            requestStream.Write(requestContent, 0, requestContent.Length);
+            requestStream.Close();
+
+            HttpWebResponse response = null;
+
+            // Post facebook request and get the response
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                {
+                    // Read response as JSON and decode post ID
+                    FacebookPost responseData = JsonConvert.DeserializeObject<FacebookPost>(sr.ReadToEnd());
+                    // PostID is set only on success.
+                    PostID = responseData.Id; 
+                }
+            }
+            catch(WebException responseEx)
+            {
+                // If the error body is not Facebook error JSON, deserialization throws here and
+                // that exception leaves Post.
+                StreamReader sr = null;
+                try
+                {
+                    sr = new StreamReader(responseEx.Response.GetResponseStream());
+                    ErrorMessage = sr.ReadToEnd();                    
+                    FacebookError fbError = JsonConvert.DeserializeObject<FacebookError>(ErrorMessage);
+                    ErrorMessage = fbError.error.message;
+                    
+                }
+                finally
+                {
+                    if (sr != null)
+                    {
+                        sr.Close();
+                    }
+                }
+            }
+            finally
+            {
+                if(response != null)
+                {
+                    response.Close();
+                }
+            }            
+        }
+    }
+}
