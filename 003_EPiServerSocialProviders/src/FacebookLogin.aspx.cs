@@ -17,7 +17,7 @@ namespace EPiServer.Social.Providers
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            ProviderElement facebookElement = SocialSection.Social.Providers.FindByProviderName("Facebook");
+            ProviderElement facebookElement = SocialSection.Instance.Providers.FindByProviderName("Facebook");
 
             // Without a configured Facebook provider the page does nothing and no redirect
             // happens.
