@@ -1,14 +1,22 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using EPiServer.Core;
+using EPiServer.Framework.Localization;
+using EPiServer.ServiceLocation;
 using EPiServer.Social.Configuration;
+using EPiServer.Social.Implementations;
 using EPiServer.Web;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EPiServer.Social.Tests
 {
     /// <summary>
-    /// Does the host's part for the tests: the site's URL and the module's settings file, which
-    /// SocialSection.Instance only loads inside the site.
+    /// Does the host's part for the tests: the site's URL, the module's settings and language
+    /// files (SocialSection.Instance only loads its file inside the site) and the site's pages.
     /// </summary>
     public class Host : SocialSection
     {
@@ -17,14 +25,31 @@ namespace EPiServer.Social.Tests
         static Host()
         {
             SiteDefinition.Current.SiteUrl = new Uri(SiteUrl);
-            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EPiServerSocial.config");
-            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = file }, ConfigurationUserLevel.None);
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(folder, "EPiServerSocial.config") }, ConfigurationUserLevel.None);
             settings = (SocialSection)config.GetSection("social");
+            LocalizationService.Current = new LocalizationService(Path.Combine(folder, "lang", "Social_EN.xml"));
         }
 
         public static SocialSection Section
         {
             get { return Instance; }
+        }
+
+        /// <summary>Starts each test with no stored messages.</summary>
+        public static void Reset()
+        {
+            var repository = new SocialMessageRepository();
+            foreach (var message in repository.GetAll().ToList())
+            {
+                repository.Delete(message.Id);
+            }
+        }
+
+        public static PageData AddPage(PageData page)
+        {
+            ((ContentRepository)ServiceLocator.Current.GetInstance<IContentRepository>()).Add(page);
+            return page;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Data;
 using System.Workflow.Activities;
 using System.Workflow.ComponentModel;
-using System.Workflow.ComponentModel.Serialization;
 using EPiServer.Social.Models;
 
 namespace EPiServer.Social.WF

@@ -75,7 +75,7 @@ namespace EPiServer.Social.Helpers
             if (!socialMessage.IsValid(out errorMessage))
                 return false;
             
-            socialMessage.RemoveNonEnabledChannels();
+            socialMessage.ChannelMessages.RemoveNonEnabledChannels();
 
             //correct Url format
             if (!string.IsNullOrEmpty(socialMessage.ImageUrl))
