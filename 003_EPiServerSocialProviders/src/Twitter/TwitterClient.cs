@@ -11,11 +11,6 @@ using Newtonsoft.Json;
 
 namespace EPiServer.Social.Providers.Twitter
 {
-    public class Tweet
-    {        
-        public int retweet_count { get; set; }        
-    }
-
     public class TwitterConsumer
     {
         public static readonly ServiceProviderDescription ServiceDescription;
@@ -42,11 +37,6 @@ namespace EPiServer.Social.Providers.Twitter
                 TamperProtectionElements = new ITamperProtectionChannelBindingElement[] { new HmacSha1SigningBindingElement() },
             };
         }
-    }
-
-    public class TwitterPost
-    {
-        public string id { get; set; }
     }
 
     public class TwitterClient
