@@ -86,7 +86,7 @@ namespace Example
             {
                 identity.AddClaim(new Claim(ClaimTypes.Role, role.Trim()));
             }
-            Context.User = Thread.CurrentPrincipal = new ClaimsPrincipal(identity);
+            Context.User = new ClaimsPrincipal(identity);
         }
     }
 }

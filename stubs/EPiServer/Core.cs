@@ -49,8 +49,6 @@ namespace EPiServer.Core
 {
     public class ContentReference
     {
-        public static readonly ContentReference EmptyReference = new ContentReference();
-
         public int ID { get; set; }
 
         public static bool IsNullOrEmpty(ContentReference contentLink)
@@ -76,7 +74,7 @@ namespace EPiServer.Core
 
     public class PageReference : ContentReference
     {
-        public new static readonly PageReference EmptyReference = new PageReference();
+        public static readonly PageReference EmptyReference = new PageReference();
     }
 
     public class PropertyData

@@ -82,7 +82,7 @@ namespace EPiServer.Data.Dynamic
             return identity;
         }
 
-        public IOrderedQueryable<T> Items<T>()
+        public IQueryable<T> Items<T>()
         {
             List<KeyValuePair<Identity, string>> items;
             lock (_items) items = _items.ToList();
@@ -91,7 +91,7 @@ namespace EPiServer.Data.Dynamic
                 var value = JsonConvert.DeserializeObject<T>(item.Value);
                 Identities.Add(value, item.Key);
                 return value;
-            }).ToList().AsQueryable().OrderBy(v => 0);
+            }).ToList().AsQueryable();
         }
 
         public IEnumerable<T> Find<T>(string propertyName, object value)

@@ -21,7 +21,7 @@ namespace EPiServer
             QueryCollection = HttpUtility.ParseQueryString(query < 0 ? string.Empty : url.Substring(query + 1));
         }
 
-        public string Path { get; set; }
+        public string Path { get; private set; }
 
         public NameValueCollection QueryCollection { get; private set; }
 

@@ -116,7 +116,6 @@ namespace SocialServices
             var path = request.Url.AbsolutePath;
             var query = request.QueryString;
             var form = HttpUtility.ParseQueryString(request.ContentType != null && request.ContentType.StartsWith("application/x-www-form-urlencoded") ? body : string.Empty);
-            Match match;
 
             if (path.StartsWith("/1.1/"))
             {
@@ -147,9 +146,9 @@ namespace SocialServices
                     _media.Add(id);
                     Json(response, 200, new { media_id = long.Parse(id), media_id_string = id, size = request.ContentLength64 });
                 }
-                else if (path == "/1.1/statuses/show.json" || (match = Regex.Match(path, "^/1.1/statuses/retweet/(\\d+).json$")).Success)
+                else if (path == "/1.1/statuses/show.json" || path.StartsWith("/1.1/statuses/retweet/"))
                 {
-                    var id = query["id"] ?? Regex.Match(path, "(\\d+).json$").Groups[1].Value;
+                    var id = query["id"] ?? Regex.Match(path, "(\\d+)\\.json$").Groups[1].Value;
                     Post tweet;
                     if (!_tweets.TryGetValue(id, out tweet))
                     {
@@ -206,7 +205,7 @@ namespace SocialServices
                     _members[token] = _members.Count + 1;
                 }
                 Post share = null;
-                match = Regex.Match(path, "/network/updates/key=([^/]+)(/is-liked|/update-comments)?$");
+                var match = Regex.Match(path, "/network/updates/key=([^/]+)(/is-liked|/update-comments)?$");
                 if (match.Success && !_shares.TryGetValue(match.Groups[1].Value, out share))
                 {
                     LinkedInError(response, 404, "Could not find update for key " + match.Groups[1].Value);
