@@ -62,7 +62,7 @@ namespace EPiServer.Social.Providers
         {
             string postTo;
             _providerData.TryGetValue("PostTo", out postTo);
-            var post = new PostToWall
+            var post = new Facebook.PostToWall
             {
                 Message = socialMessage.Message,
                 AccessToken = _providerData["AccessToken"],

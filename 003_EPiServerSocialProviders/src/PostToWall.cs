@@ -37,26 +37,26 @@ namespace EPiServer.Social.Providers
             }
 
             // Where we send the post data
-            string feedUrl = "https://graph.facebook.com/me/feed".AppendQueryString("access_token", AccessToken);
+            string feedUrl = "https://graph.facebook.com/me/feed".AddQueryString("access_token", AccessToken);
 
             // We want body to be in the POST data
-            string requestContentBody = string.Empty.AppendQueryString("name", "name").                
-                AppendQueryString("message", Message);
+            string requestContentBody = string.Empty.AddQueryString("name", "name").                
+                AddQueryString("message", Message);
 
             if(!string.IsNullOrEmpty(Link))
             {
-                requestContentBody = requestContentBody.AppendQueryString("link", Link);                
+                requestContentBody = requestContentBody.AddQueryString("link", Link);                
             }
 
             if(!string.IsNullOrEmpty(ImageUrl))
             {
-                requestContentBody = requestContentBody.AppendQueryString("picture", ImageUrl);                
+                requestContentBody = requestContentBody.AddQueryString("picture", ImageUrl);                
             }
 
             // The privacy parameter is added only for non-page posts.
             if(!PostToPage)
             {
-                requestContentBody = requestContentBody.AppendQueryString("privacy", "{\"value\": \"EVERYONE\"}");                
+                requestContentBody = requestContentBody.AddQueryString("privacy", "{\"value\": \"EVERYONE\"}");                
             }
 
             // Create the request and set parameters
