@@ -9,10 +9,7 @@ namespace EPiServer.Configuration
     {
         protected ConfigurationElementBase(string elementName)
         {
-            ElementName = elementName;
         }
-
-        public string ElementName { get; private set; }
     }
 
     /// <summary>A typed element collection; an element is keyed by its properties marked IsKey.</summary>
@@ -26,8 +23,7 @@ namespace EPiServer.Configuration
 
         protected override object GetElementKey(ConfigurationElement element)
         {
-            var keys = element.ElementInformation.Properties.Cast<PropertyInformation>().Where(p => p.IsKey).Select(p => p.Value).ToList();
-            return keys.Count == 0 ? element : (object)string.Join("\n", keys);
+            return string.Join("\n", element.ElementInformation.Properties.Cast<PropertyInformation>().Where(p => p.IsKey).Select(p => p.Value));
         }
 
         public new IEnumerator<T> GetEnumerator()

@@ -1,8 +1,7 @@
-// Stand-in for the CMS host's framework services: argument validation, localization from XML language files,
+// Stand-in for the CMS host's framework services: argument validation, localization from an XML language file,
 // logging to standard error, and the service locator that gives the in-memory content services.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using EPiServer.Web;
@@ -30,31 +29,23 @@ namespace EPiServer.Framework.Localization
 {
     /// <summary>
     /// Reads language files of the form &lt;languages&gt;&lt;language id="en"&gt;&lt;a&gt;&lt;b&gt;text&lt;/b&gt;&lt;/a&gt;&lt;/language&gt;&lt;/languages&gt;,
-    /// where the key /a/b names the text; the language of the current UI culture is taken, else the first.
+    /// where the key /a/b names the text in the file's first language.
     /// </summary>
     public class LocalizationService
     {
-        private readonly List<XElement> _languages;
+        private readonly XElement _language;
 
-        public LocalizationService(params string[] languageFiles)
+        public LocalizationService(string languageFile)
         {
-            _languages = languageFiles.SelectMany(f => XDocument.Load(f).Root.Elements("language")).ToList();
+            _language = XDocument.Load(languageFile).Root.Element("language");
         }
 
         public static LocalizationService Current { get; set; }
 
         public string GetString(string resourceKey)
         {
-            var culture = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-            foreach (var language in _languages.OrderBy(l => (string)l.Attribute("id") == culture ? 0 : 1))
-            {
-                var element = resourceKey.Trim('/').Split('/').Aggregate(language, (e, name) => e == null ? null : e.Element(name));
-                if (element != null)
-                {
-                    return element.Value;
-                }
-            }
-            return string.Format("[Missing text '{0}']", resourceKey);
+            var element = resourceKey.Trim('/').Split('/').Aggregate(_language, (e, name) => e == null ? null : e.Element(name));
+            return element != null ? element.Value : string.Format("[Missing text '{0}']", resourceKey);
         }
     }
 }

@@ -94,10 +94,6 @@ namespace EPiServer.Security
         NoAccess = 0,
         Read = 1,
         Create = 2,
-        Edit = 4,
-        Delete = 8,
-        Publish = 16,
-        Administer = 32,
         FullAccess = 63
     }
 
@@ -105,13 +101,7 @@ namespace EPiServer.Security
     {
         public AccessControlEntry(string name, AccessLevel access)
         {
-            Name = name;
-            Access = access;
         }
-
-        public string Name { get; private set; }
-
-        public AccessLevel Access { get; private set; }
     }
 
     public class AccessControlList : List<AccessControlEntry>

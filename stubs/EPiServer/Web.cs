@@ -11,11 +11,16 @@ using EPiServer.Web;
 
 namespace EPiServer
 {
-    /// <summary>A URL split into its path and its query collection; null query values are left out.</summary>
+    /// <summary>A URL split into its path, its query collection and its fragment; null query values are left out.</summary>
     public class UrlBuilder
     {
+        private readonly string _fragment;
+
         public UrlBuilder(string url)
         {
+            var fragment = url.IndexOf('#');
+            _fragment = fragment < 0 ? string.Empty : url.Substring(fragment);
+            url = fragment < 0 ? url : url.Substring(0, fragment);
             var query = url.IndexOf('?');
             Path = query < 0 ? url : url.Substring(0, query);
             QueryCollection = HttpUtility.ParseQueryString(query < 0 ? string.Empty : url.Substring(query + 1));
@@ -30,14 +35,14 @@ namespace EPiServer
             get
             {
                 var pairs = QueryCollection.AllKeys.Where(k => QueryCollection[k] != null)
-                    .Select(k => HttpUtility.UrlEncode(k) + "=" + HttpUtility.UrlEncode(QueryCollection[k])).ToArray();
+                    .Select(k => (k == null ? string.Empty : HttpUtility.UrlEncode(k) + "=") + HttpUtility.UrlEncode(QueryCollection[k])).ToArray();
                 return pairs.Length == 0 ? string.Empty : "?" + string.Join("&", pairs);
             }
         }
 
         public override string ToString()
         {
-            return Path + Query;
+            return Path + Query + _fragment;
         }
     }
 }

@@ -95,7 +95,14 @@ namespace SocialServices
                 }
                 catch (Exception e)
                 {
-                    Reply(context.Response, 500, "text/plain", e.Message);
+                    try
+                    {
+                        Reply(context.Response, 500, "text/plain", e.Message);
+                    }
+                    catch (Exception)
+                    {
+                        // The response was already closed, as HttpListener does when it answers a request itself.
+                    }
                 }
             }
         }
@@ -133,7 +140,7 @@ namespace SocialServices
                     }
                     var id = NewId();
                     _tweets[id] = new Post { Text = form["status"], Fields = form };
-                    Json(response, 200, new { id = long.Parse(id), id_str = id, text = form["status"] });
+                    Json(response, 200, new { id = long.Parse(id) });
                 }
                 else if (path == "/1.1/media/upload.json" && request.HttpMethod == "POST")
                 {
@@ -144,7 +151,7 @@ namespace SocialServices
                     }
                     var id = NewId();
                     _media.Add(id);
-                    Json(response, 200, new { media_id = long.Parse(id), media_id_string = id, size = request.ContentLength64 });
+                    Json(response, 200, new { media_id = long.Parse(id) });
                 }
                 else if (path == "/1.1/statuses/show.json" || path.StartsWith("/1.1/statuses/retweet/"))
                 {
@@ -159,7 +166,7 @@ namespace SocialServices
                     {
                         tweet.Shares++;
                     }
-                    Json(response, 200, new { id = long.Parse(id), id_str = id, text = tweet.Text, retweet_count = tweet.Shares });
+                    Json(response, 200, new { id = long.Parse(id), retweet_count = tweet.Shares });
                 }
                 else
                 {

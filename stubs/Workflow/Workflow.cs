@@ -70,7 +70,6 @@ namespace System.Workflow.ComponentModel
 
         public void SetValue(DependencyProperty dependencyProperty, object value)
         {
-            _bindings.Remove(dependencyProperty);
             _values[dependencyProperty] = value;
         }
 
@@ -96,10 +95,6 @@ namespace System.Workflow.ComponentModel
 
         protected override void InsertItem(int index, Activity item)
         {
-            if (!_owner.CanModifyActivities)
-            {
-                throw new InvalidOperationException("The activities of " + _owner.Name + " cannot be modified now.");
-            }
             item.Parent = _owner;
             base.InsertItem(index, item);
         }
@@ -147,12 +142,7 @@ namespace System.Workflow.Runtime
             var workflow = (Activity)Activator.CreateInstance(workflowType);
             foreach (var argument in namedArgumentValues)
             {
-                var property = workflowType.GetProperty(argument.Key);
-                if (property == null)
-                {
-                    throw new ArgumentException(workflowType.Name + " has no property " + argument.Key, "namedArgumentValues");
-                }
-                property.SetValue(workflow, argument.Value);
+                workflowType.GetProperty(argument.Key).SetValue(workflow, argument.Value);
             }
             return new WorkflowInstance(workflow);
         }

@@ -16,6 +16,6 @@
     }
     function facebookToken() {
         fetch("<%= Url.Action("GetAccessToken", "FacebookProxy") %>", { method: "POST", body: new URLSearchParams({ cookie: facebookCookie || "" }) })
-            .then(function (r) { return r.json(); }).then(function (token) { document.getElementById("facebook-token").value = token.responseData; });
+            .then(function (r) { return r.json(); }).then(function (token) { document.getElementById("facebook-token").value = token.responseData.replace(/^access_token=/, ""); });
     }
 </script>
