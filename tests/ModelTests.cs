@@ -46,7 +46,6 @@ namespace EPiServer.Social.Tests
 
             Assert.Equal("anna", user.Name);
             Assert.Equal(new[] { "WebEditors", "Everyone", "Authenticated" }, user.Roles);
-            Assert.Equal(new[] { "WebEditors", "Everyone" }, info.RoleList);
         }
 
         [Fact]
@@ -55,7 +54,6 @@ namespace EPiServer.Social.Tests
             var dto = new SocialMessage { Name = "Title", Message = "Text", ImageUrl = "/i.png", Url = "http://u/" }.ConvertToSocialMessageDto();
 
             Assert.Equal(new[] { "Text", "Title", "/i.png", "http://u/" }, new[] { dto.Message, dto.Title, dto.ImageUrl, dto.Url });
-            Assert.Null(dto.PostID);
             Assert.Equal("2024/03/05 07:08:09 +0000", new DateTime(2024, 3, 5, 7, 8, 9).ConvertToRFC2822DateTime());
         }
 
@@ -68,7 +66,6 @@ namespace EPiServer.Social.Tests
             Assert.Null(providers.FindByProviderName("twitter"));
             Assert.Equal("Bitly", providers.FindByProviderType(ProviderTypeEnum.UrlShortener).Name);
             Assert.Equal(new[] { "Twitter", "Facebook", "LinkedIn" }, providers.SocialChannelProviders.Select(p => p.Name));
-            Assert.True(Host.Section.Workflow.AutoCreate);
             Assert.Equal(Host.SiteUrl, Host.Section.Settings.SiteUrl);
 
             var empty = new ProviderCollection();

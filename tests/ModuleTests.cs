@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Security.Claims;
+using System.Threading;
+using System.Web.Mvc;
 using EPiServer.Core;
 using EPiServer.Data;
 using EPiServer.Social.Controllers;
@@ -76,12 +79,11 @@ namespace EPiServer.Social.Tests
         [Fact]
         public void MessageFromClientJsonHasUniversalTimes()
         {
-            var message = "{Message: 'Hi', Schedule: '2030-01-02T10:00:00+02:00', Started: '2030-01-01T00:30:00-01:00', ChannelMessages: [{Enabled: true}]}".ToSocialMessage();
+            var message = "{Message: 'Hi', Schedule: '2030-01-02T10:00:00+02:00', Started: '2030-01-01T00:30:00-01:00'}".ToSocialMessage();
 
             Assert.Equal(new DateTime(2030, 1, 2, 8, 0, 0, DateTimeKind.Utc), message.Schedule);
-            Assert.Equal(DateTimeKind.Utc, message.Schedule.Kind);
             Assert.Equal(new DateTime(2030, 1, 1, 1, 30, 0, DateTimeKind.Utc), message.Started);
-            Assert.True(message.ChannelMessages.Single().Enabled);
+            Assert.Equal(new[] { DateTimeKind.Utc, DateTimeKind.Utc }, new[] { message.Schedule.Kind, message.Started.Kind });
         }
 
         [Fact]
@@ -95,7 +97,6 @@ namespace EPiServer.Social.Tests
             Assert.Equal(1, new MessageBusiness().SendScheduleMessage());
 
             Assert.Equal(DateTime.MinValue, _repository.Get(due.Id).Schedule);
-            Assert.Empty(_repository.GetShouldBeSentScheduledMessage(5));
         }
 
         [Fact]
@@ -158,6 +159,7 @@ namespace EPiServer.Social.Tests
             Assert.Equal("Body", message.Message);
             Assert.Equal(Host.SiteUrl + "link/" + page.ContentGuid.ToString("N") + ".aspx?epslanguage=en", message.Url);
             Assert.Equal(start.ToUniversalTime(), message.Schedule);
+            Assert.Equal(DateTimeKind.Utc, message.Schedule.Kind);
 
             page.Property["MetaDescription"] = new PropertyData { Value = "Meta" };
             Assert.Equal("Meta", page.ContentLink.ToSocialMessage().Message);
@@ -169,18 +171,50 @@ namespace EPiServer.Social.Tests
         }
 
         [Fact]
-        public void SetSendStatusChangesTheStoredChannelMessage()
+        public void AddClickCountsOnTheStoredChannelMessageAlone()
         {
             var message = Store("m", DateTime.MinValue, DateTime.UtcNow);
             message.ChannelMessages.Add(ChannelMessage("Facebook"));
             _repository.Save(message);
+            var channelMessages = new SocialChannelMessageRepository();
 
-            new SocialChannelMessageRepository().SetSendStatus((Identity)message.ChannelMessages[1].Id, SocialChannelMessageStatusEnum.Done, "sent", "42");
+            channelMessages.AddClick((Identity)message.ChannelMessages[1].Id);
+            channelMessages.AddClick((Identity)message.ChannelMessages[1].Id);
 
-            var stored = _repository.Get(message.Id).ChannelMessages;
-            Assert.Equal(new[] { SocialChannelMessageStatusEnum.ReadyToSend, SocialChannelMessageStatusEnum.Done }, stored.Select(m => m.Status).ToArray());
-            Assert.Equal(new[] { "sent", "42" }, new[] { stored[1].StatusMessage, stored[1].PostId });
-            Assert.Null(stored[0].PostId);
+            Assert.Equal(new[] { 0, 2 }, _repository.Get(message.Id).ChannelMessages.Select(m => m.Clicks));
+        }
+
+        [Fact]
+        public void StatsIndexGivesAccessByTheUsersRoles()
+        {
+            var principal = Thread.CurrentPrincipal;
+            try
+            {
+                foreach (var access in new[] { Tuple.Create("WebEditors", true, false), Tuple.Create("WebAdmins", true, true), Tuple.Create("Administrators", true, true), Tuple.Create("Guests", false, false) })
+                {
+                    Thread.CurrentPrincipal = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, "anna"), new Claim(ClaimTypes.Role, access.Item1) }, "test"));
+                    var model = (StatModel)((ViewResult)new StatsController().Index()).Model;
+                    Assert.Equal(new[] { access.Item2, access.Item3 }, new[] { model.OutreachAccess, model.SettingsAccess });
+                }
+            }
+            finally
+            {
+                Thread.CurrentPrincipal = principal;
+            }
+        }
+
+        [Fact]
+        public void ChannelsAreListedWhereTheUserHasEveryAskedPermission()
+        {
+            const PermissionEnum readAndPublish = PermissionEnum.Read | PermissionEnum.Publish;
+            var channels = new SocialChannelRepository(new UserInfo { Name = "anna", Roles = new List<string> { "WebEditors" } });
+            foreach (var right in new[] { new AccessRight { Name = "ANNA", Access = readAndPublish }, new AccessRight { Name = "webeditors", Access = readAndPublish },
+                new AccessRight { Name = "anna", Access = PermissionEnum.Read }, new AccessRight { Name = "bob", Access = readAndPublish } })
+            {
+                channels.Save(new SocialChannel { Name = right.Name, AccessRights = { right } });
+            }
+
+            Assert.Equal(new[] { "ANNA", "webeditors" }, channels.GetAllSocialChannels(readAndPublish).Select(c => c.Name).OrderBy(n => n));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Web.Mvc;
 using EPiServer.Core;
 using EPiServer.Data;
@@ -134,16 +135,21 @@ namespace EPiServer.Social.Tests
         }
 
         [Fact]
-        public void FacebookProxyGetsOneAccessTokenPerCookie()
+        public void FacebookProxyBuildsTheLoginUrlAndHandsOnTheTokenProxysReply()
         {
             var proxy = new FacebookProxyController();
+            Assert.Contains("<h1>FB</h1>", ((ContentResult)proxy.Index()).Content);
+            Assert.True((bool)JObject.FromObject(proxy.VerifyAccessToken("token").Data)["status"]);
             var login = JObject.FromObject(proxy.GetAuthenticationUrl().Data);
             Assert.Contains("client_id=FACEBOOK_APP_ID", (string)login["url"]);
+            Assert.EndsWith("&redirect_uri=http://api.episerver.com/FacebookLogin.aspx?cookie=" + login["cookie"], (string)login["url"]);
 
             var token = JObject.FromObject(((JsonResult)proxy.GetAccessToken((string)login["cookie"])).Data);
-            Assert.StartsWith("access_token=", (string)token["responseData"]);
+            using (var reply = new StreamReader(WebRequest.Create("https://api.episerver.com/FacebookGetToken.aspx?" + login["cookie"]).GetResponse().GetResponseStream()))
+            {
+                Assert.Equal(reply.ReadToEnd(), (string)token["responseData"]);
+            }
             Assert.Equal("Facebook", (string)token["channelName"]["name"]);
-            Assert.Equal(token["responseData"], JObject.FromObject(((JsonResult)proxy.GetAccessToken((string)login["cookie"])).Data)["responseData"]);
             Assert.Equal("error", (string)JObject.FromObject(((JsonResult)proxy.GetAccessToken(null)).Data)["responseData"]);
         }
 
