@@ -28,7 +28,7 @@ namespace EPiServer.Framework
 namespace EPiServer.Framework.Localization
 {
     /// <summary>
-    /// Reads language files of the form &lt;languages&gt;&lt;language id="en"&gt;&lt;a&gt;&lt;b&gt;text&lt;/b&gt;&lt;/a&gt;&lt;/language&gt;&lt;/languages&gt;,
+    /// Reads a language file of the form &lt;languages&gt;&lt;language id="en"&gt;&lt;a&gt;&lt;b&gt;text&lt;/b&gt;&lt;/a&gt;&lt;/language&gt;&lt;/languages&gt;,
     /// where the key /a/b names the text in the file's first language.
     /// </summary>
     public class LocalizationService
