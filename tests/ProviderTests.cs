@@ -23,9 +23,31 @@ namespace EPiServer.Social.Tests
     {
         private readonly SocialMessageRepository _repository = new SocialMessageRepository();
 
+        static ProviderTests()
+        {
+            WebRequest.RegisterPrefix("https://graph.facebook.com/unreachable/", new SendTo("http://127.0.0.1:1/"));
+            WebRequest.RegisterPrefix("https://graph.facebook.com/gateway/", new SendTo(Host.Server.Address + "/gateway"));
+        }
+
         public ProviderTests()
         {
             Host.Reset();
+        }
+
+        /// <summary>Sends the posts to a page to another address: a closed port, or one that answers in plain text.</summary>
+        private class SendTo : IWebRequestCreate
+        {
+            private readonly string _url;
+
+            public SendTo(string url)
+            {
+                _url = url;
+            }
+
+            public WebRequest Create(Uri uri)
+            {
+                return WebRequest.CreateHttp(_url);
+            }
         }
 
         private static SocialChannelMessage ChannelMessage(string provider, string accessToken, bool enabled = true)
@@ -77,23 +99,46 @@ namespace EPiServer.Social.Tests
             var message = new SocialMessage
             {
                 Id = Guid.NewGuid(),
-                Name = "Title",
+                Name = "News & views",
                 Message = "Hello",
-                ChannelMessages = new List<SocialChannelMessage> { ChannelMessage("Twitter", "t"), ChannelMessage("Facebook", "f"), ChannelMessage("LinkedIn", "l"), ChannelMessage("Facebook", "") }
+                ChannelMessages = new List<SocialChannelMessage> { ChannelMessage("Twitter", "t"), ChannelMessage("Facebook", "f"), ChannelMessage("LinkedIn", "l"), ChannelMessage("Facebook", ""), ChannelMessage("Facebook", "f"), ChannelMessage("Facebook", "f") }
             };
+            message.ChannelMessages[4].Channel.ProviderData["PostTo"] = "page";
+            message.ChannelMessages[5].Channel.ProviderData["PostTo"] = "gateway";
             message.ChannelMessages.ForEach(m => { m.Id = Guid.NewGuid(); m.ShortUrl = "http://bit.ly/x"; });
             message.ChannelMessages[1].Message = "Hello Facebook";
 
             Assert.True(new MessageBusiness().SendMessage(message));
 
             var stored = _repository.Get(message.Id).ChannelMessages;
-            Assert.Equal(new[] { SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Failed }, stored.Select(m => m.Status).ToArray());
+            Assert.Equal(new[] { SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Failed, SocialChannelMessageStatusEnum.Done, SocialChannelMessageStatusEnum.Failed }, stored.Select(m => m.Status).ToArray());
             Assert.Equal("Hello http://bit.ly/x", Host.Server.Tweets[stored[0].PostId].Text);
             Assert.Equal("http://bit.ly/x", Host.Server.WallPosts[stored[1].PostId].Fields["link"]);
             Assert.Equal("Hello Facebook", Host.Server.WallPosts[stored[1].PostId].Text);
             Assert.Equal("Hello", Host.Server.Shares[stored[2].PostId.JsonParse<LinkedInPost>().UpdateKey].Text);
             Assert.Equal("Facebook: An active access token must be used to query information about the current user.", stored[3].StatusMessage);
             Assert.Null(stored[3].PostId);
+            Assert.StartsWith("page_", stored[4].PostId);
+            Assert.Equal("News & views", Host.Server.WallPosts[stored[4].PostId].Fields["name"]);
+            Assert.Equal("Facebook: Not found", stored[5].StatusMessage);
+        }
+
+        [Fact]
+        public void OlderPostToWallPostsToAPageAndKeepsTheError()
+        {
+            var post = new PostToWall { Message = "Fish & chips", AccessToken = "f", ArticleTitle = "News & views", PostToPage = true, FacebookProfileID = "page" };
+            post.Post();
+            Assert.StartsWith("page_", post.PostID);
+            Assert.Equal(new[] { "Fish & chips", "News & views" }, new[] { Host.Server.WallPosts[post.PostID].Text, Host.Server.WallPosts[post.PostID].Fields["name"] });
+
+            var unreachable = new PostToWall { Message = "Hi", AccessToken = "f", PostToPage = true, FacebookProfileID = "unreachable" };
+            unreachable.Post();
+            Assert.Null(unreachable.PostID);
+            Assert.NotEmpty(unreachable.ErrorMessage);
+
+            var gateway = new PostToWall { Message = "Hi", AccessToken = "f", PostToPage = true, FacebookProfileID = "gateway" };
+            gateway.Post();
+            Assert.Equal("Not found", gateway.ErrorMessage);
         }
 
         [Fact]

@@ -91,6 +91,8 @@ namespace EPiServer.Social.Providers
             catch (WebException ex)
             {
                 _logger.Error("LinkedIn: Cannot post to wall", ex);
+                // With no response, such as a connection failure, there is no error body to read.
+                if (ex.Response == null) { throw new Exception(string.Format("LinkedIn: {0}", ex.Message)); }
 
                 string resp = ReadResponseContent(ex.Response);
                 // This assumes the error body is XML; GetNode loads it with LoadXml.
@@ -190,7 +192,7 @@ namespace EPiServer.Social.Providers
 				
 				_logger.Error("LinkedIn: Cannot get share info", ex);
 
-                throw new Exception(ReadResponseContent(ex.Response));
+                throw new Exception(ex.Response != null ? ReadResponseContent(ex.Response) : ex.Message);
             }
         }
 

@@ -9,8 +9,8 @@ using Newtonsoft.Json;
 namespace EPiServer.Social.Providers
 {
     /// <summary>
-    /// Posts a message to the feed of the user who owns the access token, optionally with a link
-    /// and a picture.
+    /// Posts a message to the feed of the user who owns the access token, or of the page given as
+    /// FacebookProfileID, optionally with a link and a picture.
     /// </summary>
     public class PostToWall
     {
@@ -21,7 +21,8 @@ namespace EPiServer.Social.Providers
         public bool PostToPage = false;
 
         /// <summary>
-        /// Set only when the request fails with a WebException; holds the Facebook error message.
+        /// Set only when the request fails with a WebException; holds the Facebook error message, else
+        /// the error body or, with no response, the exception's text.
         /// </summary>
         public string ErrorMessage { get; private set; }
         public string PostID { get; private set; }
@@ -36,12 +37,12 @@ namespace EPiServer.Social.Providers
                 return;
             }
 
-            // Where we send the post data
-            string feedUrl = "https://graph.facebook.com/me/feed".AddQueryString("access_token", AccessToken);
+            // Where we send the post data: for a page post, the feed of the page given as FacebookProfileID
+            string feedUrl = ("https://graph.facebook.com/" + (PostToPage ? FacebookProfileID : "me") + "/feed").AddQueryString("access_token", AccessToken);
 
-            // We want body to be in the POST data
-            string requestContentBody = string.Empty.AddQueryString("name", "name").                
-                AddQueryString("message", Message);
+            // We want body to be in the POST data, the title and message URL-encoded
+            string requestContentBody = string.Empty.AddQueryString("name", HttpUtility.UrlEncode(ArticleTitle)).                
+                AddQueryString("message", HttpUtility.UrlEncode(Message));
 
             if(!string.IsNullOrEmpty(Link))
             {
@@ -68,17 +69,18 @@ namespace EPiServer.Social.Providers
             
             // ContentLength must be set before GetRequestStream is called.
             request.ContentLength = requestContent.Length;
-            Stream requestStream = request.GetRequestStream();
-
-            // Write post data to request stream
-            requestStream.Write(requestContent, 0, requestContent.Length);
-            requestStream.Close();
 
             HttpWebResponse response = null;
 
             // Post facebook request and get the response
             try
             {
+                Stream requestStream = request.GetRequestStream();
+
+                // Write post data to request stream
+                requestStream.Write(requestContent, 0, requestContent.Length);
+                requestStream.Close();
+
                 response = (HttpWebResponse)request.GetResponse();
 
                 using (StreamReader sr = new StreamReader(response.GetResponseStream()))
@@ -91,16 +93,27 @@ namespace EPiServer.Social.Providers
             }
             catch(WebException responseEx)
             {
-                // If the error body is not Facebook error JSON, deserialization throws here and
-                // that exception leaves Post.
+                // With no response, such as a connection failure, the exception text is kept; an
+                // error body that is not Facebook error JSON is kept as it is.
+                if (responseEx.Response == null)
+                {
+                    ErrorMessage = responseEx.Message;
+                    return;
+                }
+
                 StreamReader sr = null;
                 try
                 {
                     sr = new StreamReader(responseEx.Response.GetResponseStream());
                     ErrorMessage = sr.ReadToEnd();                    
                     FacebookError fbError = JsonConvert.DeserializeObject<FacebookError>(ErrorMessage);
-                    ErrorMessage = fbError.error.message;
-                    
+                    if (fbError != null && fbError.error != null)
+                    {
+                        ErrorMessage = fbError.error.message;
+                    }
+                }
+                catch (JsonException)
+                {
                 }
                 finally
                 {

@@ -1,7 +1,7 @@
 // Stand-in for the servers the add-on calls: Twitter (status update, media upload, show, retweet), Facebook's
-// Graph API (wall post), the token proxy (a Facebook token per login cookie), LinkedIn (share, profile, network
-// update with its likes and comments) and bit.ly (shorten). An HTTP server on 127.0.0.1 that keeps what is posted
-// in memory. OAuth signatures are not checked, but a request without OAuth credentials is refused.
+// Graph API (wall or page post), the token proxy (a Facebook token per login cookie), LinkedIn (share, profile,
+// network update with its likes and comments) and bit.ly (shorten). An HTTP server on 127.0.0.1 that keeps what is
+// posted in memory. OAuth signatures are not checked, but a request without OAuth credentials is refused.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -173,7 +173,7 @@ namespace SocialServices
                     TwitterError(response, 404, 34, "Sorry, that page does not exist.");
                 }
             }
-            else if (path == "/me/feed" && request.HttpMethod == "POST")
+            else if (Regex.IsMatch(path, "^/[^/]+/feed$") && request.HttpMethod == "POST")
             {
                 var token = query["access_token"];
                 if (string.IsNullOrEmpty(token))
@@ -181,7 +181,8 @@ namespace SocialServices
                     Json(response, 400, new { error = new { message = "An active access token must be used to query information about the current user.", type = "OAuthException", code = 2500 } });
                     return;
                 }
-                var id = token.GetHashCode().ToString("x") + "_" + NewId();
+                var profile = path.Split('/')[1];
+                var id = (profile == "me" ? token.GetHashCode().ToString("x") : profile) + "_" + NewId();
                 _wallPosts[id] = new Post { Text = form["message"], Fields = form };
                 Json(response, 200, new { id });
             }

@@ -5,6 +5,7 @@ using System.Text;
 using System.Web;
 using EPiServer.Logging;
 using EPiServer.Social.Helpers;
+using Newtonsoft.Json;
 
 namespace EPiServer.Social.Providers.Facebook
 {
@@ -36,11 +37,12 @@ namespace EPiServer.Social.Providers.Facebook
             // unchanged.
             if (String.IsNullOrEmpty(this.Message)) { return; }
 
-            var url = "https://graph.facebook.com/me/feed".AddQueryString("access_token", AccessToken);
+            // A page post goes to the feed of the page given as FacebookProfileID.
+            var url = ("https://graph.facebook.com/" + (PostToPage ? FacebookProfileID : "me") + "/feed").AddQueryString("access_token", AccessToken);
 
-            // The message is URL-encoded here, while link and picture are passed to AddQueryString
-            // as given.
-            string postData = string.Empty.AddQueryString("name", "name").AddQueryString("message", HttpUtility.UrlEncode(Message));
+            // The title and message are URL-encoded here, while link and picture are passed to
+            // AddQueryString as given.
+            string postData = string.Empty.AddQueryString("name", HttpUtility.UrlEncode(ArticleTitle)).AddQueryString("message", HttpUtility.UrlEncode(Message));
 
             if (!String.IsNullOrEmpty(Link)) { postData = postData.AddQueryString("link", Link); }
             if (!String.IsNullOrEmpty(ImageUrl)) { postData = postData.AddQueryString("picture", ImageUrl); }
@@ -85,10 +87,16 @@ namespace EPiServer.Social.Providers.Facebook
                 using (StreamReader streamReader = new StreamReader(ex.Response.GetResponseStream()))
                 {
                     ErrorMessage = streamReader.ReadToEnd();
-                    // ErrorMessage first holds the raw body, then only the error message from the
-                    // parsed JSON.
-                    var response = ErrorMessage.JsonParse<FacebookErrorJsonResponse>();
-                    ErrorMessage = response.error.message;
+                    // ErrorMessage first holds the raw body, then only the error message when the
+                    // body is Facebook's error JSON; any other body is kept as it is.
+                    try
+                    {
+                        var response = ErrorMessage.JsonParse<FacebookErrorJsonResponse>();
+                        if (response != null && response.error != null) { ErrorMessage = response.error.message; }
+                    }
+                    catch (JsonException)
+                    {
+                    }
                 }
             }
         }

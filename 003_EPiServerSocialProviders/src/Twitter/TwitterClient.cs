@@ -130,6 +130,10 @@ namespace EPiServer.Social.Providers.Twitter
                 // Service does not provide this resource?
                 // Do not throw
             }
+            finally
+            {
+                client.Dispose();
+            }
 
             if (!string.IsNullOrEmpty(jsonResult))
             {
@@ -220,7 +224,12 @@ namespace EPiServer.Social.Providers.Twitter
             if (ex is ProtocolException)
             {
                 var webEx = ex.InnerException as WebException;
-                if (webEx != null)
+                if (webEx != null && webEx.Response == null)
+                {
+                    // A transport failure, such as a timeout, has no response to read.
+                    message = webEx.Message;
+                }
+                else if (webEx != null)
                 {
                     var response = (HttpWebResponse)webEx.Response;
                     try
