@@ -46,8 +46,8 @@ namespace EPiServer.Social.Configuration
                             }
                             else
                             {
-                                // A new temporary file is created on each first load and is not
-                                // removed here.
+                                // A new temporary file is created on each load and removed once
+                                // the section is read.
                                 tempFilePath = Path.GetTempFileName();
                                 using (FileStream tempFileStream = File.Open(tempFilePath, FileMode.OpenOrCreate))
                                 {
@@ -71,6 +71,10 @@ namespace EPiServer.Social.Configuration
                             // that null is cached as null, and loading is retried on the next
                             // access.
                             settings = config.GetSection("social") as SocialSection;
+                            if (!(file is VirtualFileEx))
+                            {
+                                File.Delete(tempFilePath);
+                            }
                         }
                     }
                 }
