@@ -181,7 +181,7 @@ namespace EPiServer.Social.Providers
                 // counts marks that case, apart from a real zero.
                 if(ex.Status == WebExceptionStatus.ProtocolError)
                 {
-                    _logger.Information("Too early to get share's statistics - jsontPost: {0}", jsonPost);
+                    _logger.Information("Too early to get share's statistics - jsonPost: {0}", jsonPost);
 					LinkedInStatus share = new LinkedInStatus()
                     {
                         Likes = -1,

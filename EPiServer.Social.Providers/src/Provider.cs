@@ -43,7 +43,7 @@ namespace EPiServer.Social.Providers
     /// </summary>
     public class DdsTokenManager : IConsumerTokenManager
     {
-        #region Proeprty
+        #region Property
 
         /// <summary>
         /// Token objects are kept in the DDS store for the Token type, keyed by the AccessToken

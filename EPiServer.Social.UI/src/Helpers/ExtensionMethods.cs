@@ -66,15 +66,15 @@ namespace EPiServer.Social.Helpers
             var urlResolver = ServiceLocator.Current.GetInstance<UrlResolver>();
             var localizable = content as ILocalizable;
             var resolvedUrl = localizable?.Language != null ? urlResolver.GetUrl(content.ContentLink, localizable.Language.Name) : urlResolver.GetUrl(content.ContentLink);
-            var localizerUrl = new UrlBuilder(resolvedUrl);
-            localizerUrl.QueryCollection["epslanguage"] = localizable?.Language != null ? localizable.Language.Name : null;
-            var permanenentLinkUrl = string.Empty;
-            if (!urlResolver.TryToPermanent(localizerUrl.ToString(), out permanenentLinkUrl))
+            var localizedUrl = new UrlBuilder(resolvedUrl);
+            localizedUrl.QueryCollection["epslanguage"] = localizable?.Language != null ? localizable.Language.Name : null;
+            var permanentLinkUrl = string.Empty;
+            if (!urlResolver.TryToPermanent(localizedUrl.ToString(), out permanentLinkUrl))
             {
-                var permanenenLinkMapper = ServiceLocator.Current.GetInstance<IPermanentLinkMapper>();
-                permanenentLinkUrl = permanenenLinkMapper.Find(contentReference).PermanentLinkUrl + localizerUrl.Query;
+                var permanentLinkMapper = ServiceLocator.Current.GetInstance<IPermanentLinkMapper>();
+                permanentLinkUrl = permanentLinkMapper.Find(contentReference).PermanentLinkUrl + localizedUrl.Query;
             }
-            message.Url = permanenentLinkUrl.MakeAbsoluteUrl();
+            message.Url = permanentLinkUrl.MakeAbsoluteUrl();
 
             //Get schedule
             var versionable = content as IVersionable;

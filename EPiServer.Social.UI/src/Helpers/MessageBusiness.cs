@@ -18,7 +18,7 @@ namespace EPiServer.Social.Helpers
 
         private readonly ILogger _logger = LogManager.GetLogger();
 
-        private readonly Regex permanenenLinkRegex = new Regex("(\\/link\\/)(?=([0-9a-z]{32})(\\.aspx))", RegexOptions.IgnoreCase);
+        private readonly Regex permanentLinkRegex = new Regex("(\\/link\\/)(?=([0-9a-z]{32})(\\.aspx))", RegexOptions.IgnoreCase);
 
         private static int _MinIntervalResolution = -1;
 
@@ -85,7 +85,7 @@ namespace EPiServer.Social.Helpers
             socialMessage.PermanentLinkUrl = socialMessage.Url;
 
             //find ContentReference from Url
-            if (!string.IsNullOrEmpty(socialMessage.Url) && (socialMessage.Url.StartsWith("/") || socialMessage.Url.StartsWith(SocialSection.Instance.Settings.SiteUrl) && permanenenLinkRegex.IsMatch(socialMessage.Url)))
+            if (!string.IsNullOrEmpty(socialMessage.Url) && (socialMessage.Url.StartsWith("/") || socialMessage.Url.StartsWith(SocialSection.Instance.Settings.SiteUrl) && permanentLinkRegex.IsMatch(socialMessage.Url)))
             {
                 var uriBuilder = new UrlBuilder(socialMessage.Url);
 
