@@ -166,13 +166,11 @@ namespace EPiServer.Social.Providers
                     XmlNode comments = xmlDoc.SelectSingleNode("/update/update-comments");
                     XmlNode likes = xmlDoc.SelectSingleNode("/update/num-likes");
 
-                    LinkedInStatus share = new LinkedInStatus()
+                    return new LinkedInStatus()
                     {
                         Likes = likes != null ? int.Parse(likes.InnerText) : 0,
                         Comments = comments != null ? int.Parse(comments.Attributes["total"].Value) : 0
                     };
-
-                    return share;
                 }
             }
             catch (WebException ex)
@@ -182,12 +180,11 @@ namespace EPiServer.Social.Providers
                 if(ex.Status == WebExceptionStatus.ProtocolError)
                 {
                     _logger.Information("Too early to get share's statistics - jsonPost: {0}", jsonPost);
-					LinkedInStatus share = new LinkedInStatus()
+					return new LinkedInStatus()
                     {
                         Likes = -1,
                         Comments = -1
                     };
-                    return share;
                 }
 				
 				_logger.Error("LinkedIn: Cannot get share info", ex);
@@ -235,8 +232,7 @@ namespace EPiServer.Social.Providers
                 parents.Add(new XElement("content", children.ToArray()));
             }
 
-            XElement xml = new XElement("share", parents.ToArray());
-            return xml;
+            return new XElement("share", parents.ToArray());
         }
 
         private string GetNode(string errorMessage, string nodePath)
@@ -256,16 +252,13 @@ namespace EPiServer.Social.Providers
 
         private string ReadResponseContent(WebResponse webResponse)
         {
-            string content = string.Empty;
             using (var stream = webResponse.GetResponseStream())
             {
                 using (var sr = new StreamReader(stream))
                 {
-                    content = sr.ReadToEnd();
+                    return sr.ReadToEnd();
                 }
             }
-
-            return content;
         }
     }
 }

@@ -2,7 +2,6 @@ using EPiServer.Social.Helpers;
 using EPiServer.Social.Providers.OAuth;
 using EPiServer.Social.Providers.Twitter;
 using System;
-using System.Web.Script.Serialization;
 
 namespace EPiServer.Social.Test.Providers
 {
@@ -37,7 +36,6 @@ namespace EPiServer.Social.Test.Providers
         protected void ShowStatus_Click(object sender, EventArgs e)
         {
             var twitterOAuth = new TwitterOAuthClient(txtAccessToken.Text, txtAccessTokenSecret.Text);
-            var serializer = new JavaScriptSerializer();
             var response = twitterOAuth.Show(txtID.Text);
             // Only the repost count of the looked-up post is shown.
             pShowStatus.InnerHtml = response != null ? response.JsonParse<TweetJsonResponse>().retweet_count.ToString() : "Unsuccess";

@@ -96,9 +96,7 @@ namespace EPiServer.Social.Providers.OAuth
             requestBody.Append(TwoHyphens).AppendLine(boundary);
             requestBody.AppendLine("Content-Disposition: form-data; name=\"media\"; filename=\"image.jpg\"").AppendLine(); // Image data here
 
-            var contentType = "multipart/form-data; boundary=" + boundary;
-
-            request.ContentType = contentType;
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
             request.PreAuthenticate = true;
             request.AllowWriteStreamBuffering = true;
 

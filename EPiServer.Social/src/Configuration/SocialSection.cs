@@ -55,7 +55,7 @@ namespace EPiServer.Social.Configuration
                                     {
                                         byte[] buffer = new byte[1024];
                                         int numRead;
-                                        while (0 < (numRead = stream.Read(buffer, 0, 1024)))
+                                        while (0 < (numRead = stream.Read(buffer, 0, buffer.Length)))
                                         {
                                             tempFileStream.Write(buffer, 0, numRead);
                                         }
