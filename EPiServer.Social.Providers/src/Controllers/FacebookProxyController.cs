@@ -30,15 +30,15 @@ namespace EPiServer.Social.Providers.Controllers
         [HttpGet]
         public JsonResult GetAuthenticationUrl()
         {
-            var result = Guid.NewGuid().ToString("N");
+            var cookie = Guid.NewGuid().ToString("N");
             var loginProvider = SocialSection.Instance.Providers.FindByProviderName("Facebook");
-            var cookieLocation = string.Format("http://api.episerver.com/FacebookLogin.aspx?cookie={0}", result);
+            var cookieLocation = string.Format("http://api.episerver.com/FacebookLogin.aspx?cookie={0}", cookie);
             const string FacebookPermissions = "publish_pages,publish_actions,user_posts,manage_pages";
 
             var loginUrl = string.Format("https://www.facebook.com/dialog/oauth?client_id={0}&response_type=token&scope=" + FacebookPermissions + "&redirect_uri={1}",
                 loginProvider.ConsumerKey,
                 cookieLocation);
-            return Json(new {url = loginUrl, cookie = result}, JsonRequestBehavior.AllowGet);
+            return Json(new {url = loginUrl, cookie}, JsonRequestBehavior.AllowGet);
         }
 
         [Authorize]
